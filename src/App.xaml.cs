@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace naloga_01
+{
+    /// <summary>
+    /// Vstopna točka aplikacije
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
