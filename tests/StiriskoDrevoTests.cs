@@ -12,7 +12,7 @@ namespace naloga_01
         /// <summary>
         /// Doda vozlišče tako kot rekurzivnoDeli: pod vozlišče ki ga najdiUstrezno najde od zadnje dodanega
         /// </summary>
-        private static StiriskoDrevo dodaj(StiriskoDrevo koren, Boolean list, Int16 vrednost)
+        private static void dodaj(StiriskoDrevo koren, Boolean list, Int16 vrednost)
         {
             StiriskoDrevo v = new StiriskoDrevo();
             Stack<StiriskoDrevo> pridobitev = new Stack<StiriskoDrevo>();
@@ -26,7 +26,6 @@ namespace naloga_01
                 v.setNastavljenaVrednost(true);
                 v.setVrednost(vrednost);
             }
-            return v;
         }
 
         /// <summary>
