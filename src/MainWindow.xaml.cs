@@ -60,7 +60,8 @@ namespace naloga_01
         public MainWindow()
         {
             // Both buttons below index barvnaPaleta when they draw, so they stay disabled until a
-            // palette is loaded.
+            // palette is loaded. Compression reads img, so it stays disabled until an image is
+            // loaded or decompressed.
             InitializeComponent();
 
             //******************************************//
@@ -69,6 +70,7 @@ namespace naloga_01
             //******************************************//
             btnOdpriIMG.IsEnabled = false;
             btnDekompresija.IsEnabled = false;
+            btnStisniIMG.IsEnabled = false;
         }
 
         //******************************************//
@@ -123,6 +125,8 @@ namespace naloga_01
                     }
                 }
                 imgSlika.Source = bitmapToImage(b);
+                b.Dispose();
+                btnStisniIMG.IsEnabled = true;
             }
         }
 
@@ -198,7 +202,11 @@ namespace naloga_01
             //******************************************//
             //        Shranimo parameter pred stiskanjem//
             //******************************************//
-            razlika = Int16.Parse(txtParameter.Text);
+            if (Int16.TryParse(txtParameter.Text, out razlika) == false)
+            {
+                MessageBox.Show("Parameter stiskanja mora biti celo število.");
+                return;
+            }
 
             //******************************************//
             //        Počistimo prejšnji rezultat       //
@@ -443,7 +451,9 @@ namespace naloga_01
             {
                 if (zadnaRazlikaPresega == false)
                 {
-                    return;
+                    // The bit string holds only the root's children, so an image within razlika
+                    // still splits once, and its four quadrants keep their values.
+                    zadnaRazlikaPresega = true;
                 }
             }
             else
@@ -646,6 +656,7 @@ namespace naloga_01
                 steviloBajtov++;
                 sez += (String.Concat(databuffer.Select(b => Convert.ToString(b, 2).PadLeft(8, '0'))));
             }
+            fs.Close();
 
             prebraniBajtiStisnjenegaDrevesa = sez;
         }
@@ -1102,6 +1113,8 @@ namespace naloga_01
                     }
                 }
                 imgSlika.Source = bitmapToImage(b);
+                b.Dispose();
+                btnStisniIMG.IsEnabled = true;
             }
         }
     }

@@ -297,7 +297,14 @@ namespace naloga_01
         {
             if (ustreznoPomoznaRekonstrukcija(vozl) == false)
             {
-                najdiUstreznoRekonstrukcija(vozl.oce, pridobi);
+                if (vozl.getOce == null)
+                {
+                    pridobi.Push(null);
+                }
+                else
+                {
+                    najdiUstreznoRekonstrukcija(vozl.oce, pridobi);
+                }
             }
             else
             {

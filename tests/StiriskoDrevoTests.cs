@@ -96,6 +96,15 @@ namespace naloga_01
             }
             StiriskoDrevo.najdiUstreznoRekonstrukcija(b, pridobitev);
             Assert.Null(pridobitev.Pop());
+
+            // Koren s štirimi listi (enobarvna slika): za njim ni več skupin
+            StiriskoDrevo samiListi = new StiriskoDrevo();
+            for (int i = 0; i < 4; i++)
+            {
+                dodajRekonstrukcija(samiListi, true);
+            }
+            StiriskoDrevo.najdiUstreznoRekonstrukcija(samiListi, pridobitev);
+            Assert.Null(pridobitev.Pop());
         }
     }
 }
