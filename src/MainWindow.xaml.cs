@@ -488,7 +488,7 @@ namespace naloga_01
                     //  2. Naredimo očeta od vozlišča, ki smo ga ustvarili        //
                     //  3. Nastavimo zadnje dodano vozlišče            //
                     //******************************************//
-                    vozlUstreznoPrvi.dodajVPrviProstiKvdarant(v);
+                    vozlUstreznoPrvi.dodajVPrviProstiKvadrant(v);
                     v.setOce(vozlUstreznoPrvi);
                     // A block that splits becomes the new cursor, so its own four quadrants are
                     // attached under it next.
@@ -515,7 +515,7 @@ namespace naloga_01
                     //  5. Nastavimo elt v vozlišču                    //
                     //******************************************//
 
-                    vozlUstreznoPrvi.dodajVPrviProstiKvdarant(v);
+                    vozlUstreznoPrvi.dodajVPrviProstiKvadrant(v);
                     v.setOce(vozlUstreznoPrvi);
                     // The leaf still becomes the last added node. The next search then climbs from
                     // the leaf to its parent, because a leaf never counts as having room.
@@ -587,9 +587,9 @@ namespace naloga_01
             //  Najprej poskrbimo da bomo zapisovali    //
             //  samo množico bajtov                     //
             //******************************************//
-            int razlika = 8 - bajtniNiz.Length % 8;
+            int dopolnilniBiti = 8 - bajtniNiz.Length % 8;
 
-            for (int i = 0; i < razlika; i++)
+            for (int i = 0; i < dopolnilniBiti; i++)
             {
                 bajtniNiz += "0";
             }
@@ -598,7 +598,7 @@ namespace naloga_01
             //  Kreiramo polje velikosti               //
             //  bajtinNiz.Length/8                     //
             //******************************************//
-            byte[] naIvice = new byte[bajtniNiz.Length / 8];
+            byte[] bajti = new byte[bajtniNiz.Length / 8];
 
             for (int i = 0; i < bajtniNiz.Length / 8; i++)
             {
@@ -610,7 +610,7 @@ namespace naloga_01
                 String sez = bajtniNiz.Substring(i * 8, 8);
                 // Each group of 8 characters is parsed with the first character as the most
                 // significant bit. preberiBajte expands bytes in the same order.
-                naIvice[i] = Convert.ToByte(sez, 2);
+                bajti[i] = Convert.ToByte(sez, 2);
 
             }
 
@@ -622,9 +622,9 @@ namespace naloga_01
             // existing file is overwritten.
             using (BinaryWriter br = new BinaryWriter(File.Open("out.bin", FileMode.Create)))
             {
-                foreach (byte item in naIvice)
+                foreach (byte item in bajti)
                 {
-                    Console.WriteLine(steviloBajtov.ToString() + "|" + (naIvice.Length-1));
+                    Console.WriteLine(steviloBajtov.ToString() + "|" + (bajti.Length-1));
                     br.Write(item);
                     steviloBajtov++;
                 }
@@ -713,7 +713,7 @@ namespace naloga_01
                     StiriskoDrevo vozlUlomi = new StiriskoDrevo();
                     StiriskoDrevo stariOce = noviOce.getZadnjeDodanoVozlisce;
 
-                    stariOce.dodajVPrviProstiKvdarant(vozlUlomi);
+                    stariOce.dodajVPrviProstiKvadrant(vozlUlomi);
                     vozlUlomi.setOce(stariOce);
 
                     // Only the first inner child of a group is remembered. In pre-order, that
@@ -747,7 +747,7 @@ namespace naloga_01
                         ustVozl.setVrednost((Int16)vred);
                         StiriskoDrevo stariOce = noviOce.getZadnjeDodanoVozlisce;
 
-                        stariOce.dodajVPrviProstiKvdarant(ustVozl);
+                        stariOce.dodajVPrviProstiKvadrant(ustVozl);
                         ustVozl.setOce(stariOce);
 
                         vrednostBool = false;
@@ -808,22 +808,22 @@ namespace naloga_01
         /// </summary>
         private int pretvoriBinVDec(String binarnoStevilo)
         {
-            int vredonst = 0;
+            int vrednost = 0;
             int stevec = 0;
             for (int i = binarnoStevilo.Length - 1; i >= 1; i--)
             {
                 if (binarnoStevilo[i] == '1')
                 {
-                    vredonst += (int)Math.Pow((double)2, (double)stevec);
+                    vrednost += (int)Math.Pow((double)2, (double)stevec);
                 }
                 stevec++;
             }
             // A sign bit with a zero magnitude gives 0, because 0 - 0 is 0.
             if (binarnoStevilo[0] == '1')
             {
-                vredonst = 0 - vredonst;
+                vrednost = 0 - vrednost;
             }
-            return vredonst;
+            return vrednost;
         }
 
 
@@ -878,8 +878,7 @@ namespace naloga_01
                 // A child's centre lies half of its own side away from the parent centre, in the
                 // direction of its quadrant. For example, with parent centre (256, 256) and side
                 // 256, quadrant 1 gives (128, 128) and quadrant 4 gives (384, 384).
-                int r_x = dimenzije / 2;
-                int a_y = dimenzije / 2;
+                int odmik = dimenzije / 2;
                 //******************************************//
                 //  Nato z vsako postopno rekurzijo vemo    //
                 //  v katerem kvadrantu se je začela        //
@@ -889,23 +888,23 @@ namespace naloga_01
                     // Quadrants use the same numbering as the encoder: 1 is low in both indices, 2
                     // is low in the first index and high in the second, 3 is high in the first and
                     // low in the second, and 4 is high in both.
-                    novX = delilniElementX - r_x;
-                    novY = delilniElementY - a_y;
+                    novX = delilniElementX - odmik;
+                    novY = delilniElementY - odmik;
                 }
                 else if (kvadrant == 2)
                 {
-                    novX = delilniElementX - r_x;
-                    novY = delilniElementY + a_y;
+                    novX = delilniElementX - odmik;
+                    novY = delilniElementY + odmik;
                 }
                 else if (kvadrant == 3)
                 {
-                    novX = delilniElementX + r_x;
-                    novY = delilniElementY - a_y;
+                    novX = delilniElementX + odmik;
+                    novY = delilniElementY - odmik;
                 }
                 else
                 {
-                    novX = delilniElementX + r_x;
-                    novY = delilniElementY + a_y;
+                    novX = delilniElementX + odmik;
+                    novY = delilniElementY + odmik;
                 }
             }
 
@@ -949,12 +948,12 @@ namespace naloga_01
             {
                 // Quadrant 1 fills rows [x-s, x) and columns [y-s, y), where (x, y) is the parent
                 // centre and s is the block side.
-                int zacetoX = delilniX - velikost;
-                int zacetoY = delilniY - velikost;
+                int mejaX = delilniX - velikost;
+                int mejaY = delilniY - velikost;
 
-                for (int i = zacetoX; i < delilniX; i++)
+                for (int i = mejaX; i < delilniX; i++)
                 {
-                    for (int j = zacetoY; j < delilniY; j++)
+                    for (int j = mejaY; j < delilniY; j++)
                     {
                         img[i, j] = vozl.getVrednost;
                     }
@@ -964,12 +963,12 @@ namespace naloga_01
             else if (kvadrant == 2)
             {
                 // Quadrant 2 fills rows [x-s, x) and columns [y, y+s).
-                int zacetoX = delilniX - velikost;
-                int zacetoY = delilniY + velikost;
+                int mejaX = delilniX - velikost;
+                int mejaY = delilniY + velikost;
 
-                for (int i = zacetoX; i < delilniX; i++)
+                for (int i = mejaX; i < delilniX; i++)
                 {
-                    for (int j = delilniY; j < zacetoY; j++)
+                    for (int j = delilniY; j < mejaY; j++)
                     {
                         img[i, j] = vozl.getVrednost;
                     }
@@ -979,12 +978,12 @@ namespace naloga_01
             else if (kvadrant == 3)
             {
                 // Quadrant 3 fills rows [x, x+s) and columns [y-s, y).
-                int zacetoX = delilniX + velikost;
-                int zacetoY = delilniY - velikost;
+                int mejaX = delilniX + velikost;
+                int mejaY = delilniY - velikost;
 
-                for (int i = delilniX; i < zacetoX; i++)
+                for (int i = delilniX; i < mejaX; i++)
                 {
-                    for (int j = zacetoY; j < delilniY; j++)
+                    for (int j = mejaY; j < delilniY; j++)
                     {
                         img[i, j] = vozl.getVrednost;
                     }
@@ -994,12 +993,12 @@ namespace naloga_01
             else
             {
                 // Quadrant 4 fills rows [x, x+s) and columns [y, y+s).
-                int zacetoX = delilniX + velikost;
-                int zacetoY = delilniY + velikost;
+                int mejaX = delilniX + velikost;
+                int mejaY = delilniY + velikost;
 
-                for (int i = delilniX; i < zacetoX; i++)
+                for (int i = delilniX; i < mejaX; i++)
                 {
-                    for (int j = delilniY; j < zacetoY; j++)
+                    for (int j = delilniY; j < mejaY; j++)
                     {
                         img[i, j] = vozl.getVrednost;
                     }

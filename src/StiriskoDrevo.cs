@@ -230,7 +230,7 @@ namespace naloga_01
         /// <summary>
         /// Metoda za dodajanje vozlišča v prvi kvadrant ki ni zasedn v drevesu
         /// </summary>
-        public void dodajVPrviProstiKvdarant(StiriskoDrevo vozl)
+        public void dodajVPrviProstiKvadrant(StiriskoDrevo vozl)
         { 
             // Fills the lowest free slot, so children must be added in quadrant order 1, 2, 3, 4.
             // When all four slots are taken, the node passed in is not attached anywhere.

@@ -18,7 +18,7 @@ namespace naloga_01
             Stack<StiriskoDrevo> pridobitev = new Stack<StiriskoDrevo>();
             StiriskoDrevo.najdiUstrezno(koren.getZadnjeDodanoVozlisce, pridobitev);
             StiriskoDrevo vozlUstreznoPrvi = pridobitev.Pop();
-            vozlUstreznoPrvi.dodajVPrviProstiKvdarant(v);
+            vozlUstreznoPrvi.dodajVPrviProstiKvadrant(v);
             v.setOce(vozlUstreznoPrvi);
             koren.setZadnjeDodanoVozlisce(v);
             if (list)
@@ -35,7 +35,7 @@ namespace naloga_01
         {
             StiriskoDrevo v = new StiriskoDrevo();
             v.setNastavljenaVrednost(list);
-            trenutno.dodajVPrviProstiKvdarant(v);
+            trenutno.dodajVPrviProstiKvadrant(v);
             v.setOce(trenutno);
             return v;
         }
