@@ -8,8 +8,6 @@ using System.Windows.Media;
 using Microsoft.Win32;
 using naloga_01.Properties;
 
-using D = System.Drawing;
-using WPF = System.Windows.Media.Imaging;
 using SDI = System.Drawing.Imaging;
 using System.Windows.Media.Imaging;
 
@@ -92,7 +90,7 @@ namespace naloga_01
                 int velikost_x = 512;
                 int velikost_y = 512;
 
-                lblIMG.Content = (ofd.FileName);
+                lblIMG.Content = ofd.FileName;
                 // The input must be a 512x512 image of little-endian 16-bit samples, which is
                 // 524288 bytes. A shorter file makes ReadInt16 throw EndOfStreamException.
                 img = new Int16[velikost_x, velikost_y];
@@ -143,7 +141,7 @@ namespace naloga_01
                 int velikost_x = 256;
                 int velikost_y = 3;
 
-                lblBP.Content = (ofd.FileName);
+                lblBP.Content = ofd.FileName;
                 // The palette file holds 256 entries of 3 bytes each (768 bytes), read as red,
                 // green, blue for FromArgb.
                 barvnaPaleta = new Byte[256, 3];
@@ -560,7 +558,7 @@ namespace naloga_01
             // not a power of two leaves n at 0.
             for (Int16 i = 0; i < 256; i++)
             {
-                if ((Int16)Math.Pow((double)2, (double)i) == img.GetLength(0))
+                if ((Int16)Math.Pow(2, i) == img.GetLength(0))
                 {
                     vrednostSlike = i;
                     break;
@@ -654,7 +652,7 @@ namespace naloga_01
             {
                 Console.WriteLine(steviloBajtov.ToString() + "|" + (velikostDatoteke-1));
                 steviloBajtov++;
-                sez += (String.Concat(databuffer.Select(b => Convert.ToString(b, 2).PadLeft(8, '0'))));
+                sez += String.Concat(databuffer.Select(b => Convert.ToString(b, 2).PadLeft(8, '0')));
             }
             fs.Close();
 
@@ -814,7 +812,7 @@ namespace naloga_01
             {
                 if (binarnoStevilo[i] == '1')
                 {
-                    vrednost += (int)Math.Pow((double)2, (double)stevec);
+                    vrednost += (int)Math.Pow(2, stevec);
                 }
                 stevec++;
             }
@@ -1046,12 +1044,12 @@ namespace naloga_01
             {
                 if (vhodniBiti[i] == '1')
                 {
-                    steviloVrednosti += (int)Math.Pow((double)2, (double)stevec);
+                    steviloVrednosti += (int)Math.Pow(2, stevec);
                 }
                 stevec++;
             }
 
-            return (Int16)Math.Pow((double)2, (double)steviloVrednosti);
+            return (Int16)Math.Pow(2, steviloVrednosti);
         }
 
         /// <summary>

@@ -397,7 +397,7 @@ namespace naloga_01
             if (stev < 0)
             {
                 negativniBit = true;
-                stev = (Int16)Math.Abs(stev);
+                stev = Math.Abs(stev);
             }
             String bin = "";
             // Collects the remainders least significant bit first. The reverse below puts the most
