@@ -144,7 +144,7 @@ namespace naloga_01
                 lblBP.Content = ofd.FileName;
                 // The palette file holds 256 entries of 3 bytes each (768 bytes), read as red,
                 // green, blue for FromArgb.
-                barvnaPaleta = new Byte[256, 3];
+                barvnaPaleta = new Byte[velikost_x, velikost_y];
 
                 // From this point both the image view and decompression can colour samples through
                 // the palette.
