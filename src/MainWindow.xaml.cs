@@ -72,12 +72,12 @@ namespace naloga_01
         }
 
         //******************************************//
-        //        Prva faza - Odpremo in beremo     //
+        //        Odpremo in beremo                 //
         //        sliko in barvno paleto            //
         //******************************************//
 
         /// <summary>
-        /// Dogodek ki predstavlja prvo fazo giumba. Tukaj preberemo IMG datoteko.
+        /// Dogodek ob kliku na gumb btnOdpriIMG. Tukaj preberemo IMG datoteko.
         /// </summary>
         private void BtnOdpriIMG_Click(object sender, RoutedEventArgs e)
         {
@@ -189,7 +189,7 @@ namespace naloga_01
         }
 
         //******************************************//
-        //        Druga faza - Pomoč pri stiskanju  //
+        //        Pomoč pri stiskanju               //
         //******************************************//
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace naloga_01
         }
 
         //******************************************//
-        //        faza - Izpis v datoteko           //
+        //        Izpis v datoteko                  //
         //******************************************//
 
         //******************************************//
